@@ -1,0 +1,7 @@
+/// <summary>
+/// The gameplay's results that the UI reads; the gameplay sets them.
+/// </summary>
+public class GamePlayManager
+{
+    public static bool isTopScore;
+}
