@@ -117,7 +117,7 @@ public static class Scene
     {
         var button = Child(parent, name);
         button.AddComponent<Button>();
-        Add<UIAdButtonView>(button, "normalViewObj", Child(button, "normal"), "vipViewObj", Child(button, "vip"));
+        Add<UIAdButtonView>(button, "normalViewObj", Child(button, "normallook"), "vipViewObj", Child(button, "viplook"));
         return button;
     }
 

@@ -32,7 +32,8 @@ namespace UnityEngine
             nextKey = KeyCode.None;
             time += FrameTime;
             var waiting = coroutines.ToList();
-            var behaviours = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+            // Later objects first, so a child's script sees a key before its panel closes.
+            var behaviours = Enumerable.Reverse(objects).Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
             foreach (var behaviour in behaviours.Where(b => !b.started && b.isActiveAndEnabled))
             {
                 behaviour.started = true;
@@ -57,7 +58,7 @@ namespace UnityEngine
                 Step();
         }
 
-        // Clears the scene, the saved prefs, time and running tweens, for a test's fresh start.
+        // Clears the scene, the saved prefs, time, running tweens and the device's settings, for a test's fresh start.
         public static void Reset()
         {
             objects.Clear();
@@ -65,6 +66,7 @@ namespace UnityEngine
             PlayerPrefs.values.Clear();
             DG.Tweening.Tween.UpdateAll(float.PositiveInfinity);
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            GoogleMobileAds.Api.RewardedAd.viewerWatchesToEnd = true;
             time = 0;
             key = nextKey = KeyCode.None;
         }
