@@ -292,12 +292,11 @@ namespace UnityEngine
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta;
 
-        public Rect rect { get { return new Rect { width = sizeDelta.x, height = sizeDelta.y }; } }
+        public Rect rect { get { return new Rect { width = sizeDelta.x }; } }
     }
 
     public struct Rect
     {
         public float width;
-        public float height;
     }
 }
