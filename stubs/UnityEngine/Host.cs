@@ -33,7 +33,7 @@ namespace UnityEngine
             time += FrameTime;
             var waiting = coroutines.ToList();
             // Later objects first, so a child's script sees a key before its panel closes.
-            var behaviours = Enumerable.Reverse(objects).Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+            var behaviours = Enumerable.Reverse(objects).SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled).ToList();
             foreach (var behaviour in behaviours.Where(b => !b.started && b.isActiveAndEnabled))
             {
                 behaviour.started = true;
