@@ -522,7 +522,6 @@ public class GameDataManager
         PP_OPEN_GIFT_COUNT,
         PP_PLAY_ROUND,
         PP_PLAY_TIME,
-        PP_SHAPE_PLAYED,
         PP_SKIN_CHANGE_COUNT,
         PP_TOP_SCORE,
         PP_TOTAL_EARNED_STAR,
@@ -535,6 +534,11 @@ public class GameDataManager
         for (int i = 0; i < skins.Length; i++)
         {
             keyList.Add(GetSkinKeyByID(i) + PP_AVAILBALE);
+        }
+        // One "shape_played_" key per shape value, 0 to 11, as RegistShapePlayed writes them.
+        for (int i = 0; i < 12; i++)
+        {
+            keyList.Add(PP_SHAPE_PLAYED + i);
         }
         return keyList.ToArray();
     }

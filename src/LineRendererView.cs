@@ -43,10 +43,10 @@ public class LineRendererView : MonoBehaviour
         float lengthLocalPoint = _lengh * Mathf.CeilToInt(progress * (_posProp.Length-1)) / (_posProp.Length - 1);
 		int i = 1;
 		float length = 0;
-		for (; i < _posProp.Length; i++)
+		for (; i < _posProp.Length - 1; i++)
 		{
-			// The loop stops at the first segment whose end would reach realLength. i is then that
-			// segment's end index.
+			// The loop stops at the first segment whose end would reach realLength, or at the last
+			// segment. i is then that segment's end index.
 			float l = Vector3.Distance(_posProp[i - 1], _posProp[i]);
 			if (length + l < realLength)
 			{

@@ -103,8 +103,8 @@ public class RateUsPanel : MonoBehaviour
 
     void Update()
     {
-        // Back key counts as "later", even when the panel is not open, which resets the cooldown.
-        if(Input.GetKeyDown(KeyCode.Escape))
+        // Back key counts as "later" while the panel is open.
+        if(isOpened && Input.GetKeyDown(KeyCode.Escape))
         {
             Later();
         }

@@ -126,12 +126,14 @@ public class UIBonusCheck : MonoBehaviour
     {
         // Muted during the ad; OnAdsComplete restores the player's own mute setting.
         GameController.SetMute(true);
+        canvasGroup.interactable = false;
         UILoadingBlock.OpenLoadingBlock();
         AdManager.ShowRewardedAds(rewardedAdUnitId, OnAdsComplete);
     }
 
     void OnAdsComplete(AdsLoadState result)
     {
+        canvasGroup.interactable = true;
         if (result == AdsLoadState.RewardSuccess)
         {
             OnCheckButton(true);
@@ -221,7 +223,8 @@ public class UIBonusCheck : MonoBehaviour
 
     private void Update()
     {
-        if(Input.GetKeyDown(KeyCode.Escape) && isShowing)
+        // Not while an ad is on, nor once the gift is accepted.
+        if(Input.GetKeyDown(KeyCode.Escape) && isShowing && canvasGroup.interactable)
         {
             Accecpt();
         }

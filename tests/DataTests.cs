@@ -76,6 +76,7 @@ public class DataTests : SceneTest
         GameDataManager.AddCurrency(300);
         GameDataManager.SetTopScore(42);
         GameDataManager.UnLockSkin(2);
+        GameDataManager.RegistShapePlayed(ShapeType.Star);
         GameController.openAppTime = DateTime.Now.AddMinutes(-5);
         GameDataManager.SaveToCloud();
         Assert.InRange(GameDataManager.Total_Play_Duration.TotalMinutes, 5, 6);
@@ -84,6 +85,7 @@ public class DataTests : SceneTest
 
         GameDataManager.SpendCurrency(300);
         GameDataManager.SetTopScore(99);
+        GameDataBridge.SetBool("shape_played_7", false);
         GameDataManager.SaveToCloud();
         PlayerDataSnapshot.SetPlayerprefToSnapShot(PlayerDataSnapshot.GetPlayerSnapshotFromByteArray(bytes));
 
@@ -91,6 +93,7 @@ public class DataTests : SceneTest
         Assert.Equal(42, GameDataManager.TopScore);
         Assert.True(GameDataManager.GetSkinAvailable(2));
         Assert.False(GameDataManager.GetSkinAvailable(3));
+        Assert.True(GameDataBridge.GetBool("shape_played_7", false));
         Assert.False(GameDataManager.IsGiftInCoolDown());
         Assert.InRange(GameDataManager.Total_Play_Duration.TotalMinutes, 5, 6);
     }

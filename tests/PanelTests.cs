@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using FMODUnity;
 using I2.Loc;
 using UnityEngine;
@@ -96,6 +97,13 @@ public class PanelTests : SceneTest
         Host.Step();
         Assert.True(line.enabled);
         Assert.Equal(new[] { "(0.00, 0.00, 0.00)", "(1.00, 0.00, 0.00)", "(1.20, 0.00, 0.00)" }, Points(line));
+
+        // A length above the polyline's own still ends at its last point.
+        typeof(LineRendererView).GetField("_lengh", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(view, 5f);
+        view.progress = 1;
+        Host.Step();
+        Assert.Equal("(4.00, 0.00, 0.00)", Points(line).Last());
+        Assert.Equal(5, line.positionCount);
     }
 
     [Fact]
