@@ -22,7 +22,7 @@ public class GameDataManager
     private const string NOTIFICATION_KEY = "Notification";
 
     private const string PP_SKIN_KEY = "skin"; 
-    private const string PP_AVAILBALE = "_available"; // 手机上是否开启这个皮肤
+    private const string PP_AVAILABLE = "_available"; // 手机上是否开启这个皮肤
     private const string PP_USED = "_used"; // 这个皮肤是否已经被使用过
     private const string PP_LAST_USED_SKIN = "last_used_skin";
 
@@ -126,15 +126,13 @@ public class GameDataManager
     {
         // For example, id 3 gives "skin3", and the suffixes make "skin3_available" and
         // "skin3_used".
-        var str = PP_SKIN_KEY + id.ToString();
-        return str;
+        return PP_SKIN_KEY + id.ToString();
     }
 
     public static bool GetSkinIsUsed(int id)
     {
         var key = GetSkinKeyByID(id) + PP_USED;
-        bool isUsed = GameDataBridge.GetBool(key, false);
-        return isUsed;
+        return GameDataBridge.GetBool(key, false);
     }
 
     public static void SetSkinIsUsed(int id)
@@ -146,15 +144,14 @@ public class GameDataManager
 
     public static bool GetSkinAvailable(int id)
     {
-        var key = GetSkinKeyByID(id) + PP_AVAILBALE;
-        bool isAvailable = GameDataBridge.GetBool(key, false);
-        return isAvailable;
+        var key = GetSkinKeyByID(id) + PP_AVAILABLE;
+        return GameDataBridge.GetBool(key, false);
     }
 
     public static void UnLockSkin(int id)
     {
         var key = GetSkinKeyByID(id);
-        GameDataBridge.SetBool(key + PP_AVAILBALE, true);
+        GameDataBridge.SetBool(key + PP_AVAILABLE, true);
         Debug.Log("unlock skin: " + id);
         CheckAcheivements(string.Empty);
     }
@@ -224,8 +221,7 @@ public class GameDataManager
     public static TimeSpan GetGiftRemainTimeSpan()
     {
         var ts = DateTime.Now - LastGiftActiveTime;
-        var remain = TimeSpan.FromSeconds(_GIFT_DURATION).Subtract(ts);
-        return remain;
+        return TimeSpan.FromSeconds(_GIFT_DURATION).Subtract(ts);
     }
 
     public static void RefreshGift()
@@ -235,7 +231,7 @@ public class GameDataManager
         GameDataBridge.SetString(PP_GIFT_LASTTIME_TAG, DateTime.Now.ToString());
         // 可以领取的时候发送推送。
         NotificationManager.RegistLocalNotification(ScriptLocalization.notification_title, ScriptLocalization.notification_content, 
-        															TimeSpan.FromSeconds(GameDataManager._GIFT_DURATION));
+        															TimeSpan.FromSeconds(_GIFT_DURATION));
 
         IncreaseGiftOpenCount();
     }
@@ -246,7 +242,7 @@ public class GameDataManager
         TimeSpan timePassed = DateTime.Now - LastGiftActiveTime;
 		// The comparison is strict, so at exactly 21600 seconds the gift is already out of
 		// cooldown.
-		return (timePassed).TotalSeconds < _GIFT_DURATION;
+		return timePassed.TotalSeconds < _GIFT_DURATION;
 	}
 
     public static int GiftBonusCurrencyAmount
@@ -353,7 +349,7 @@ public class GameDataManager
 
     public static void RegistEverRevived()
     {
-        GameDataBridge.SetBool(PP_EVER_REIVED_CONTINUED, true);
+        GameDataBridge.SetBool(PP_EVER_REVIVED_CONTINUED, true);
         CheckAcheivements(string.Empty);
     }
 
@@ -466,8 +462,8 @@ public class GameDataManager
 
         Total_Play_Duration += thisTime;
         GameController.openAppTime = DateTime.Now;
-        PlayerDataSnapshot currentA = PlayerDataSnapshot.LoadFromPlayerPref();
-        TimeSpan spA = TimeSpan.Parse(currentA.GetData(PP_TOTAL_PLAY_DURATION));
+        PlayerDataSnapshot currentSnapshot = PlayerDataSnapshot.LoadFromPlayerPref();
+        TimeSpan savedPlayDuration = TimeSpan.Parse(currentSnapshot.GetData(PP_TOTAL_PLAY_DURATION));
     }
 
     public const float _GIFT_DURATION = 21600; // 6h
@@ -493,7 +489,7 @@ public class GameDataManager
 
     private const string PP_SHAPE_PLAYED = "shape_played_";
     private const string PP_PLAY_TIME = "PlayTime";
-    private const string PP_EVER_REIVED_CONTINUED = "IsContinued";
+    private const string PP_EVER_REVIVED_CONTINUED = "IsContinued";
     private const string PP_PLAY_ROUND = "PlayRound";
     private const string PP_TOTAL_EARNED_STAR = "TotalEarndStar";
     private const string PP_IN_A_ROW_EXACTLY_3_TIMES = "Exactly3Times";
@@ -510,7 +506,7 @@ public class GameDataManager
         var keyList = new List<string>();
         keyList.AddRange(new string[] {
         PP_CURRENCY_KEY,
-        PP_EVER_REIVED_CONTINUED,
+        PP_EVER_REVIVED_CONTINUED,
         PP_GIFT_LASTTIME_TAG,
         PP_IN_A_ROW_EXACTLY_3_TIMES,
         PP_IS_NEED_TO_SHOW_RATE,
@@ -533,7 +529,7 @@ public class GameDataManager
 
         for (int i = 0; i < skins.Length; i++)
         {
-            keyList.Add(GetSkinKeyByID(i) + PP_AVAILBALE);
+            keyList.Add(GetSkinKeyByID(i) + PP_AVAILABLE);
         }
         // One "shape_played_" key per shape value, 0 to 11, as RegistShapePlayed writes them.
         for (int i = 0; i < 12; i++)
@@ -608,22 +604,17 @@ public class PlayerDataSnapshot
 
     public static PlayerDataSnapshot GetPlayerSnapshotFromByteArray(byte[] data)
     {
-        var result = PlayerDataSnapshot.GetFromJSON(ByteArrayToString(data));
-        return result;
-        
+        return GetFromJSON(ByteArrayToString(data));
     }
 
     public string ToJSON()
     {
         // LitJson serializes the public data field, which GetFromJSON reads back.
-        var json = JsonMapper.ToJson(this);
-
-        return json;
+        return JsonMapper.ToJson(this);
     }
 
     public static PlayerDataSnapshot GetFromJSON(string JSON)
     {
-        var result = JsonMapper.ToObject<PlayerDataSnapshot>(JSON.ToString());
-        return result;
+        return JsonMapper.ToObject<PlayerDataSnapshot>(JSON);
     }
 }
