@@ -52,10 +52,10 @@ public class GameOverUIPanel : UIPanelController
 
         // The ad offer needs at least 10 coins earned, a network connection and no running
         // tutorial.
-        bool showAdSCurrency = GameDataManager.LastGameCurrencyEarns >= MIN_REWARD_SCORE &&
+        bool showAdsCurrency = GameDataManager.LastGameCurrencyEarns >= MIN_REWARD_SCORE &&
                                Application.internetReachability != NetworkReachability.NotReachable && !GameDataManager.isShowTutorial;
-        adBanner.gameObject.SetActive(showAdSCurrency);
-        if (showAdSCurrency)
+        adBanner.gameObject.SetActive(showAdsCurrency);
+        if (showAdsCurrency)
         {
             adGameCurrencyText.SetTextInstant(GameDataManager.LastGameCurrencyEarns.ToString());
         }
@@ -216,9 +216,9 @@ public class GameOverUIPanel : UIPanelController
     {
         // From() makes the star grow out of zero to its current scale instead of shrinking.
         star.transform.DOScale(Vector3.zero, 0.5f).From().SetEase(Ease.OutElastic);
-        star.transform.DOMoveX(targetPos.x, 1).SetEase(Ease.OutCubic);
+        star.transform.DOMoveX(targetPos.x, starMotionDuration).SetEase(Ease.OutCubic);
         // Different eases on X and Y bend the path into a curve rather than a straight line.
-        star.transform.DOMoveY(targetPos.y, 1).SetEase(Ease.InCirc);
+        star.transform.DOMoveY(targetPos.y, starMotionDuration).SetEase(Ease.InCirc);
         // Waits the same 1 s as both move tweens before the star goes back to the pool.
         yield return starMotionWait;
 

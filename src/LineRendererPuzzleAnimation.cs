@@ -39,10 +39,10 @@ public class LineRendererPuzzleAnimation : MonoBehaviour
 	public void SetLineLengh(float length)
 	{
 		lineLength = length;
-		InitVertics();
+		InitVertices();
 	}
 
-	private void InitVertics()
+	private void InitVertices()
 	{
 		float c = lineLength / 4f;
 
@@ -122,7 +122,7 @@ public class LineRendererPuzzleAnimation : MonoBehaviour
 		{
 			// The weights {0,3,2,1} add up to 6. So the spans of close progress are 0..0.5,
 			// 0.5..5/6 and 5/6..1.
-			float t = GetInvertLerpParam(index - 1, index, progress);
+			float t = GetInverseLerpParam(index - 1, index, progress);
 			if (t < 1f)
 			{
 				innerProgress = t;
@@ -161,7 +161,7 @@ public class LineRendererPuzzleAnimation : MonoBehaviour
 		return new Vector2(Mathf.Cos(a), Mathf.Sin(a));
 	}
 
-	private float GetInvertLerpParam(int indexA, int indexB, float progress)
+	private float GetInverseLerpParam(int indexA, int indexB, float progress)
 	{
 		float aT = GetProportionLength(indexA)/proportionSum;
 		float bT = GetProportionLength(indexB)/ proportionSum;

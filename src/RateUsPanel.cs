@@ -18,7 +18,7 @@ public class RateUsPanel : MonoBehaviour
 
     const string PP_coolDown = "rate_us_cooldown";
     const int laterCount = 10;
-    const string dataSataName = "rate_us";
+    const string dataSetName = "rate_us";
 
 	bool isOpened = false;
 
@@ -73,9 +73,9 @@ public class RateUsPanel : MonoBehaviour
 
     void SendAnalytics(string result)
     {
-        AnalyticsManager.StartNewDataSet(dataSataName);
-        AnalyticsManager.AddStringData(dataSataName, "RateUsResult", result);
-        AnalyticsManager.Send(dataSataName);
+        AnalyticsManager.StartNewDataSet(dataSetName);
+        AnalyticsManager.AddStringData(dataSetName, "RateUsResult", result);
+        AnalyticsManager.Send(dataSetName);
     }
 
     public Coroutine OpenPanel()

@@ -119,8 +119,7 @@ public class SkinViewerPanel : UIPanelController{
 
     Vector3 ClearZ(Vector3 v)
     {
-        v = new Vector3(v.x, v.y, 0);
-        return v;
+        return new Vector3(v.x, v.y, 0);
     }
 
     public SkinItemButton GetSkinItemButtonByID(int skinID)
@@ -188,9 +187,9 @@ public class SkinViewerPanel : UIPanelController{
     {
         // Completes any running tween first, so the old tween cannot fight the new scale-from-zero
         // pop.
-        t.transform.DOComplete();
-        t.transform.localScale = Vector3.zero;
-        t.transform.DOScale(1, 1).SetEase(Ease.OutElastic);
+        t.DOComplete();
+        t.localScale = Vector3.zero;
+        t.DOScale(1, 1).SetEase(Ease.OutElastic);
     }
 
     void RegistChangeCheck()
